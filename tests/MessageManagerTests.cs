@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using FENVOTRO.UI.Forms.Util;
 using Xunit;
 using Messages = FENVOTRO.UI.Forms.Util.MessageManager.Messages;
 using BreakMessageMethod = FENVOTRO.UI.Forms.Util.MessageManager.BreakMessageMethod;

@@ -1,7 +1,6 @@
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
-using FENVOTRO.UI.Forms.Util;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

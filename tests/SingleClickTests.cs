@@ -1,7 +1,5 @@
-using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using FENVOTRO.UI.Forms.Util;
 using Xunit;
 
 namespace FENVOTRO.UI.Forms.Util.Tests
