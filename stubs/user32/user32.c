@@ -78,27 +78,25 @@ int TranslateMessage(const MSG *msg)
 	return msg->message >= WM_KEYFIRST && msg->message <= WM_KEYLAST;
 }
 
-static intptr_t GetLong(void *hWnd, int index)
+/* The value kept for a window and index, or NULL where none is. */
+static intptr_t *Find(void *hWnd, int index)
 {
 	int i;
 	for (i = 0; i < longCount; i++)
 		if (longs[i].hWnd == hWnd && longs[i].index == index)
-			return longs[i].value;
+			return &longs[i].value;
 	return 0;
 }
 
 intptr_t SetWindowLongPtr(void *hWnd, int index, intptr_t value)
 {
-	int i;
+	intptr_t *kept = Find(hWnd, index);
 	intptr_t previous;
-	for (i = 0; i < longCount; i++)
+	if (kept)
 	{
-		if (longs[i].hWnd == hWnd && longs[i].index == index)
-		{
-			previous = longs[i].value;
-			longs[i].value = value;
-			return previous;
-		}
+		previous = *kept;
+		*kept = value;
+		return previous;
 	}
 	if (longCount == LONG_SLOTS)
 		return 0;
@@ -116,6 +114,7 @@ intptr_t SetWindowLong(void *hWnd, int index, intptr_t value)
 
 intptr_t DispatchMessage(const MSG *msg)
 {
-	WNDPROC proc = (WNDPROC)GetLong(msg->hwnd, GWL_WNDPROC);
+	intptr_t *kept = Find(msg->hwnd, GWL_WNDPROC);
+	WNDPROC proc = kept ? (WNDPROC)*kept : 0;
 	return proc ? proc(msg->hwnd, msg->message, msg->wParam, msg->lParam) : 0;
 }
