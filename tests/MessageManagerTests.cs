@@ -89,7 +89,8 @@ namespace FENVOTRO.UI.Forms.Util.Tests
 		[InlineData("own", Messages.WM_MOUSEMOVE, 1, BreakMessageMethod.ActionDraw, false, false, true)]
 		[InlineData("own", Messages.WM_KEYUP, 0, BreakMessageMethod.ActionDraw, true, false, true)]
 		[InlineData("own", Messages.WM_NCMOUSEMOVE, 0, BreakMessageMethod.ActionDraw, true, false, true)]
-		[InlineData("own", Messages.WM_MOUSELEAVE, 0, BreakMessageMethod.ActionDraw, true, false, true)]
+		// 0x02A3 is the WM_MOUSELEAVE that Windows sends when the pointer leaves the window.
+		[InlineData("own", (Messages)0x02A3, 0, BreakMessageMethod.ActionDraw, true, false, true)]
 		[InlineData("own", Messages.WM_PAINT, 0, BreakMessageMethod.None, false, false, true)]
 		[InlineData("any", Messages.WM_PAINT, 0, BreakMessageMethod.All, false, false, true)]
 		public void IsMessageQueEmptyFollowsItsRules(string target, Messages message, int wParam,
