@@ -345,38 +345,37 @@ namespace FENVOTRO.UI.Forms.Util
 			// returns true.
 			if (brMethod == BreakMessageMethod.ActionDraw)
 			{
-				bool bMouseMove = false, bBreak = false;
+				bool bPostBack = false, bContinue = false;
 				if (msg.message == (int)MessageManager.Messages.WM_PAINT)
 				{
-					bBreak = true;
+					bContinue = true;
 				}
 				else if (msg.message == (int)MessageManager.Messages.WM_MOUSEMOVE &&
 					msg.wParam == (IntPtr)0)
 				{
-					bBreak = true;
+					bContinue = true;
 				}
 				else if (msg.message >= (int)MessageManager.Messages.WM_KEYFIRST && 
 					msg.message <= (int)MessageManager.Messages.WM_KEYLAST)
 				{
-					bMouseMove = true;
-					bBreak = true;
+					bPostBack = true;
+					bContinue = true;
 				}
 				else if (msg.message == (int)MessageManager.Messages.WM_NCMOUSEMOVE)
 				{
-					bMouseMove = true;
-					bBreak = true;
+					bPostBack = true;
+					bContinue = true;
 				}
 				else if (msg.message == (int)MessageManager.Messages.WM_MOUSELEAVE)
 				{
-					bMouseMove = true;
-					bBreak = true;
+					bPostBack = true;
+					bContinue = true;
 				}
-				// Here bMouseMove only means the message is put back in the queue.
-				if (bMouseMove)
+				if (bPostBack)
 				{
 					MessageManager.PostMessage(msg.hwnd, msg.message, msg.wParam, msg.lParam);
 				}
-				if (bBreak)
+				if (bContinue)
 				{
 					return true;
 				}
