@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
-using System.Security.Permissions;
 using System.Drawing;
 
 namespace FENVOTRO.UI.Forms.Util
@@ -351,7 +350,7 @@ namespace FENVOTRO.UI.Forms.Util
 					bContinue = true;
 				}
 				else if (msg.message == (int)MessageManager.Messages.WM_MOUSEMOVE &&
-					msg.wParam == (IntPtr)0)
+					msg.wParam == IntPtr.Zero)
 				{
 					bContinue = true;
 				}
