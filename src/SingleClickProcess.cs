@@ -43,7 +43,7 @@ namespace FENVOTRO.UI.Forms.Util
             // Wait exactly one system double-click interval in milliseconds, so a second click can
             // still arrive and set isSingleClick to false before this fires.
             this.doubleClickTimer.Interval = SystemInformation.DoubleClickTime;
-            this.doubleClickTimer.Tick += new EventHandler(Event);
+            this.doubleClickTimer.Tick += new EventHandler(doubleClickTimer_Tick);
             this.doubleClickTimer.Start();
         }
 
@@ -51,7 +51,7 @@ namespace FENVOTRO.UI.Forms.Util
         /// Runs on the UI thread because the timer is a Windows Forms timer. It is stopped first so
         /// the handler runs at most once per instance.
         /// </summary>
-        private void Event(object sender, EventArgs e)
+        private void doubleClickTimer_Tick(object sender, EventArgs e)
         {
             doubleClickTimer.Stop();
 
